@@ -56,9 +56,9 @@ namespace DataEncoder
         internal static object DecodeText(object encoding, object bytes) => ((System.Text.Encoding)encoding).GetString((byte[])bytes);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static object ToIndex(int index)
+        internal static object GetHiddenString(int index)
         {
-            return x3dRwWGtuZBP4mnLJo.pbe2iIMGRf1rn7DPEe.vIXpMP7Rh(index);
+            return HiddenStrings.Get(index);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -95,7 +95,7 @@ namespace DataEncoder
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public string Decode(byte[] value)
         {
-            return (string)ConcatStrings(DecodeText(TextEncoding, DecompressBytes(value)), ToIndex(0));
+            return (string)ConcatStrings(DecodeText(TextEncoding, DecompressBytes(value)), GetHiddenString(0));
         }
     }
 }

@@ -1,10 +1,10 @@
 // Stand-in for the plug-in's table of hidden strings, which is not part of this source. It holds
 // no text and decodes nothing: every index gives an empty string.
-namespace x3dRwWGtuZBP4mnLJo
+namespace DataEncoder
 {
-    internal static class pbe2iIMGRf1rn7DPEe
+    internal static class HiddenStrings
     {
-        internal static string vIXpMP7Rh(int index)
+        internal static string Get(int index)
         {
             return string.Empty;
         }
