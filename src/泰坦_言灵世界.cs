@@ -14,30 +14,30 @@ namespace DataEncoder
         /// Set once to UTF-8 in the constructor. All three directions use it, so request and
         /// response text share one encoding.
         /// </summary>
-        public System.Text.Encoding TextEncoding { get; private set; }
+        public Encoding TextEncoding { get; private set; }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public 泰坦_言灵世界()
         {
-            TextEncoding = (System.Text.Encoding)GetDefaultEncoding();
+            TextEncoding = (Encoding)GetDefaultEncoding();
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object GetDefaultEncoding()
         {
-            return System.Text.Encoding.UTF8;
+            return Encoding.UTF8;
         }
 
         /// <summary>
         /// A null text throws ArgumentNullException from Encoding.GetBytes.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static object EncodeText(object encoding, object text) => ((System.Text.Encoding)encoding).GetBytes((string)text);
+        internal static object EncodeText(object encoding, object text) => ((Encoding)encoding).GetBytes((string)text);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object ToBase64(object bytes)
         {
-            return System.Convert.ToBase64String((byte[])bytes);
+            return Convert.ToBase64String((byte[])bytes);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -53,7 +53,7 @@ namespace DataEncoder
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        internal static object DecodeText(object encoding, object bytes) => ((System.Text.Encoding)encoding).GetString((byte[])bytes);
+        internal static object DecodeText(object encoding, object bytes) => ((Encoding)encoding).GetString((byte[])bytes);
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static object GetHiddenString(int index)
@@ -105,7 +105,6 @@ namespace Compression2
     using System;
     using System.IO;
     using System.IO.Compression;
-    using System.Linq;
     using System.Text;
     
     internal static class DeflateCodec
