@@ -135,7 +135,6 @@ namespace Compression2
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string GZipDecompress(object data)
         {
-            string result = string.Empty;
             using (MemoryStream output = new MemoryStream())
             {
                 using (MemoryStream input = new MemoryStream((byte[])data))
@@ -154,9 +153,8 @@ namespace Compression2
                 }
 
                 ResetPosition(output, 0L);
-                result = (string)GetStringFromBytes(GetUtf8Encoding(), ToByteArray(output));
+                return (string)GetStringFromBytes(GetUtf8Encoding(), ToByteArray(output));
             }
-            return result;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -214,8 +212,7 @@ namespace Compression2
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string DecompressString(object text, object sourceEncoding, object targetEncoding)
         {
-            byte[] bytes = (byte[])GetEncodedBytes(sourceEncoding, text);
-            return (string)GetStringFromBytes(targetEncoding, InflateBytes(bytes));
+            return (string)GetStringFromBytes(targetEncoding, InflateBytes(GetEncodedBytes(sourceEncoding, text)));
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
